@@ -75,6 +75,9 @@ public class AdsController : MonoBehaviour
 		case eAdsType.通常ON:
 			m_adsUtility = new AdsUtilityProduct( this );
 			break;
+		case eAdsType.ダミーON:
+			m_adsUtility = new AdsUtilityDummy( this, Upper, Lower, LowerLarge, MiddleLarge, MiddleLargeClose );
+			break;
 		}
     }
 

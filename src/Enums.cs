@@ -4,6 +4,7 @@ public enum eAdsType
 {
 	OFF = 0,
 	通常ON = 1,
+	ダミーON = 2,
 }
 
 public enum eDebugMode

@@ -35,8 +35,8 @@ public class QuestionSelectButton : MonoBehaviour {
 		set{
 			info_ = value;
 			m_buttonTitle.text = info_.title;
-			// Only NONE shows the lock. Other non-clear states show neither mark.
-			if( info_.status == eQuestionStatus.NONE ){
+			// Only LOCK shows the lock. Other non-clear states show neither mark.
+			if( info_.status == eQuestionStatus.LOCK ){
 				m_lock.gameObject.SetActive( true );
 			}
 			if ( ( info_.status == eQuestionStatus.CLEAR )){

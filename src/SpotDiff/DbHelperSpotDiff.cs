@@ -191,7 +191,7 @@ namespace SpotDiff{
 				TQuestion t = GetQuestionStatus( packNo, nextQuestionNo );
 				// Only locked or missing stages become NEW, so a cleared next stage is never
 				// downgraded.
-				if ( t == null || t.status == (int)eQuestionStatus.NONE ){
+				if ( t == null || t.status == (int)eQuestionStatus.LOCK ){
 					SaveStageStatus( packNo, nextQuestionNo, eQuestionStatus.NEW );
 				}
 			}

@@ -1,0 +1,56 @@
+using System;
+using System.IO;
+using System.Reflection;
+using SpotDiff;
+using UnityEngine;
+using Xunit;
+
+// The engine's state is global, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the game as the host does, on fresh save data, and types the player's commands.
+/// </summary>
+public static class Game
+{
+	static StringWriter s_out = new StringWriter();
+
+	// Fresh save data: the databases are opened anew in an empty folder.
+	public static void NewData()
+	{
+		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "spotdiff-tests", Guid.NewGuid().ToString("N"));
+		DbHelperSpotDiff.GetInstance().ResetDB(SqliteDatabase.eTarget.USER_STORAGE);
+	}
+
+	// A new process as far as the game's static state goes: first boot, no answers counted.
+	public static void Start(params string[] args)
+	{
+		NewData();
+		typeof(InGameSceneTitle).GetField("m_firstBoot", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+		typeof(InGameNextViewController).GetField("m_correctCount", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
+		Sound.soundSeSwitch = Sound.soundBgmSwitch = true;
+		s_out = new StringWriter();
+		Engine.Out = s_out;
+		Scene.Build(args);
+	}
+
+	// Runs the commands and gives what the game printed meanwhile.
+	public static string Run(params string[] commands)
+	{
+		int from = s_out.GetStringBuilder().Length;
+		foreach (string command in commands) Engine.Command(command);
+		return s_out.ToString().Substring(from);
+	}
+
+	public static string Output { get { return s_out.ToString(); } }
+
+	public static T Get<T>(object target, string field)
+	{
+		for (Type t = target.GetType(); t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+			if (f != null) return (T)f.GetValue(target);
+		}
+		throw new MissingFieldException(field);
+	}
+}
