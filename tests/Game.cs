@@ -42,7 +42,40 @@ public static class Game
 		return s_out.ToString().Substring(from);
 	}
 
-	public static string Output { get { return s_out.ToString(); } }
+	// What the game printed while the action ran.
+	public static string Printed(Action action)
+	{
+		int from = s_out.GetStringBuilder().Length;
+		action();
+		return s_out.ToString().Substring(from);
+	}
+
+	// From the start through the splash and the title to the stage list of pack 1.
+	public static string ToStageList(params string[] args)
+	{
+		Start(args);
+		return Run("wait 12", "click TitleView/Start", "wait 3");
+	}
+
+	// A question of pack 1 opened from the stage list, the one before it cleared, its info view
+	// closed if it has one.
+	public static string ToQuestion(int no, params string[] args)
+	{
+		Start(args);
+		if (no > 1) InGameSave.StageClear(1, no - 1);
+		return Run("wait 12", "click TitleView/Start", "wait 3", "click QuestionButton(Clone)#" + no, "wait 4", "send Game OnInfoViewClose", "wait 1");
+	}
+
+	// The question answered by a tap at X,Y of the picture and find, up to the answer page.
+	public static string Answer(float x, float y)
+	{
+		return Run("tap QuestionView " + (540 + x) + " " + (1060 + y), "click Find", "wait 4", "click ResultView/Next", "wait 3");
+	}
+
+	public static GameObject Find(string path)
+	{
+		return GameObject.Find(path);
+	}
 
 	public static T Get<T>(object target, string field)
 	{

@@ -1,0 +1,108 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The components that the scripts build on, as the scene uses them.
+/// </summary>
+public class ComponentTests
+{
+	[Fact]
+	public void FadeOutCoversTheScreenAndFadeInUncoversIt()
+	{
+		Game.ToStageList();
+		FadeController fade = InGameSceneController.Instance.Fade;
+		Image filter = fade.GetComponent<Image>();
+		bool finished = false;
+		fade.FadeOut(() => finished = true);
+		Assert.True(fade.IsFade);
+		Assert.True(filter.enabled);
+		Game.Run("wait 0.25");
+		Assert.InRange(filter.canvasRenderer.GetAlpha(), 0.3f, 0.7f);
+		Game.Run("wait 0.3");
+		Assert.False(fade.IsFade);
+		Assert.True(finished);
+		Assert.True(filter.enabled);
+		Assert.Equal(1f, filter.canvasRenderer.GetAlpha());
+		fade.FadeIn(null);
+		Assert.True(fade.IsFade);
+		Game.Run("wait 0.6");
+		Assert.False(fade.IsFade);
+		Assert.False(filter.enabled);
+		Assert.Equal(0f, filter.canvasRenderer.GetAlpha());
+	}
+
+	[Fact]
+	public void TheInfoViewOpensOnlyFromIdleAndClosesOnlyOnceShown()
+	{
+		Game.ToQuestion(2);
+		QuestionInfoViewController info = Game.Find("GameView/InfoView").GetComponent<QuestionInfoViewController>();
+		GameObject filter = Game.Get<FadeController>(info, "m_fadeFilter").gameObject;
+		info.Open();
+		info.Close();
+		Game.Run("wait 0.6");
+		Assert.Equal("SHOW", Game.Get<object>(info, "m_state").ToString());
+		info.Open();
+		info.Close();
+		info.Close();
+		Assert.Equal("CLOSE", Game.Get<object>(info, "m_state").ToString());
+		Game.Run("wait 0.6");
+		Assert.Equal("IDLE", Game.Get<object>(info, "m_state").ToString());
+		Assert.False(filter.activeSelf);
+	}
+
+	[Fact]
+	public void AButtonIgnoresClicksWhileLockedAndUnlocksAfterItsTime()
+	{
+		Game.ToQuestion(2);
+		Game.Answer(-200, 150);
+		string output = Game.Run("click ShareInfo/Twitter", "click ShareInfo/Twitter", "wait 1");
+		Assert.Single(output.Split("open: http://twitter.com/intent/tweet")[1..]);
+		output = Game.Run("click ShareInfo/Twitter", "wait 0.6");
+		Assert.Contains("open: http://twitter.com/intent/tweet", output);
+		InGameSceneController.Instance.LockButtonAll();
+		Assert.Contains("error: cannot press ShareInfo/Facebook", Game.Run("click ShareInfo/Facebook"));
+	}
+
+	[Fact]
+	public void BounceAndTweenEndOnTheirFinalValues()
+	{
+		Game.ToQuestion(2);
+		Game.Run("tap QuestionView 540 1060", "wait 0.1");
+		Transform find = Game.Find("GamePanel/Find").transform;
+		Assert.True(find.localScale.x > 1f);
+		Game.Run("wait 0.5");
+		Assert.Equal(Vector3.one, find.localScale);
+		Game.Run("wait 5");
+		Assert.Equal(new Vector3(0, 0, 720f), Game.Find("QuestionView/TouchMark/Out").transform.localEulerAngles);
+		Assert.False(Game.Find("QuestionView/TouchMark/Out").GetComponent<Image>().enabled);
+	}
+
+	[Fact]
+	public void TheTouchMarksHitRectSitsRoundTheTouchedPoint()
+	{
+		Game.ToQuestion(2);
+		Game.Run("tap QuestionView 660 970");
+		TouchMarkController mark = Game.Find("QuestionView/TouchMark").GetComponent<TouchMarkController>();
+		Assert.Equal(new Rect(90, -120, 60, 60), mark.GetHitRect());
+	}
+
+	[Fact]
+	public void SoundPlaysAndStopsByKeyWithItsSwitches()
+	{
+		Game.Start();
+		Game.Run("wait 1");
+		Assert.Equal("sound: play se_01\n", Game.Printed(() => SoundUtil.PlaySe(SE.se_01)));
+		Sound.instance.VolSeOff();
+		Assert.Equal("sound: play se_02 volume 0\n", Game.Printed(() => SoundUtil.PlaySe(SE.se_02)));
+		SoundUtil.PlayBgm(BGM.bgm_01);
+		AudioSource bgm = Game.Find("SoundPlayerRoot/SoundPlayerBgm").GetComponent<AudioSource>();
+		Assert.True(bgm.isPlaying);
+		Sound.instance.VolBgmOff();
+		Assert.Equal(0f, bgm.volume);
+		Sound.instance.VolBgmOn();
+		Assert.Equal(1f, bgm.volume);
+		Assert.Equal("sound: stop bgm_01\n", Game.Printed(() => SoundUtil.StopBgm(BGM.bgm_01)));
+		Assert.False(bgm.isPlaying);
+	}
+}
