@@ -1,5 +1,5 @@
 // Stand-in for the KSSWebview web-view plug-in, which cannot be had here: it prints the page that it
-// was given when it opens, and shows it until it is closed.
+// was given when it opens, and shows it, its object active, until it is closed.
 using System;
 using UnityEngine;
 
@@ -14,12 +14,14 @@ public class KSSWebview : MonoBehaviour
 
 	public void onOpen(Action opened)
 	{
+		gameObject.SetActive(true);
 		Engine.Print("page", "open " + m_url);
 		if (opened != null) opened();
 	}
 
 	public void onClose()
 	{
+		gameObject.SetActive(false);
 		Engine.Print("page", "close " + m_url);
 	}
 }
