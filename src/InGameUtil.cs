@@ -85,6 +85,10 @@ public class InGameUtil {
 			case eShareType.TWITTER:
 			manager.ShareToTwitter();
 			break;
+
+			case eShareType.FACEBOOK:
+			manager.ShareFaceBook();
+			break;
 		}
 	}
 

@@ -96,9 +96,9 @@ public class SoundPlayerBgm : SoundPlayer
 
     void Update()
     {
-        // Roughly every 0.3 s real time, volume is forced to bufferVol, or to 0 when muted, which
-        // can override a fade in progress.
-        if (Time.realtimeSinceStartup - refreshTime > SoundPlayer.BGM_FADE_SPEED_RATE_LOW)
+        // Roughly every 0.3 s real time, volume is forced to bufferVol, or to 0 when muted, except
+        // while a fade is in progress.
+        if (!_isFadeOut && !_isFadeIn && Time.realtimeSinceStartup - refreshTime > SoundPlayer.BGM_FADE_SPEED_RATE_LOW)
         {
             refreshTime = Time.realtimeSinceStartup;
             float bgmVol2 = 0;
@@ -119,8 +119,8 @@ public class SoundPlayerBgm : SoundPlayer
         {
             if (_isFadeOut)
             {
-                // With BGM on, fade-out stops at once instead of ramping.
-                if (Sound.soundBgmSwitch == Sound.SOUND_VOL_ON)
+                // With BGM off, fade-out stops at once instead of ramping.
+                if (Sound.soundBgmSwitch == Sound.SOUND_VOL_OFF)
                 {
                     this.Stop();
                     _isFadeOut = false;

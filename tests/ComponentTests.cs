@@ -105,4 +105,29 @@ public class ComponentTests
 		Assert.Equal("sound: stop bgm_01\n", Game.Printed(() => SoundUtil.StopBgm(BGM.bgm_01)));
 		Assert.False(bgm.isPlaying);
 	}
+
+	[Fact]
+	public void BgmFadesOutAndInOverTimeAndStopsAtOnceWhenSwitchedOff()
+	{
+		Game.Start();
+		SoundUtil.PlayBgm(BGM.bgm_01);
+		AudioSource bgm = Game.Find("SoundPlayerRoot/SoundPlayerBgm").GetComponent<AudioSource>();
+		Sound.instance.FadeOutBgm(BGM.bgm_01);
+		Game.Run("wait 1");
+		Assert.InRange(bgm.volume, 0.75f, 0.85f);
+		Assert.True(bgm.isPlaying);
+		Assert.Contains("sound: stop bgm_01", Game.Run("wait 4.5"));
+		Assert.False(bgm.isPlaying);
+
+		Assert.True(Sound.instance.PlayFadeInBgm((int)BGM.bgm_01));
+		Assert.Equal(0f, bgm.volume);
+		Game.Run("wait 0.25");
+		Assert.InRange(bgm.volume, 0.4f, 0.6f);
+		Game.Run("wait 0.5");
+		Assert.Equal(1f, bgm.volume);
+
+		Sound.instance.VolBgmOff();
+		Sound.instance.FadeOutBgm(BGM.bgm_01);
+		Assert.Contains("sound: stop bgm_01", Game.Run("wait 0.1"));
+	}
 }

@@ -210,9 +210,10 @@ public class PlayTests
 	{
 		Game.ToQuestion(2);
 		Game.Answer(-200, 150);
-		string output = Game.Run("click ShareInfo/Twitter", "click ShareInfo/Line", "wait 1");
+		string output = Game.Run("click ShareInfo/Twitter", "click ShareInfo/Line", "click ShareInfo/Facebook", "wait 1");
 		Assert.Contains("open: http://twitter.com/intent/tweet?text=", output);
 		Assert.Contains("open: line://msg/text/", output);
+		Assert.Contains("open: https://www.facebook.com/dialog/feed?app_id=YOUR_FACEBOOK_APP_ID&link=http%3A%2F%2Fwww.studio.example%2Fgame%2Findex_cat.html", output);
 	}
 
 	[Fact]

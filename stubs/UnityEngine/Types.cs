@@ -229,7 +229,9 @@ namespace UnityEngine
 	// Prints the sounds that it starts and stops.
 	public class AudioSource : Behaviour
 	{
-		public float volume = 1f, pitch = 1f;
+		float m_Volume = 1f;
+		public float pitch = 1f;
+		public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp(value, 0f, 1f); } }
 		public bool loop;
 		public AudioClip clip;
 		public bool isPlaying { get; private set; }
