@@ -54,7 +54,7 @@ public static class Game
 	public static string ToStageList(params string[] args)
 	{
 		Start(args);
-		return Run("wait 12", "click TitleView/Start", "wait 3");
+		return Run("wait 13", "click TitleView/Start", "wait 3");
 	}
 
 	// A question of pack 1 opened from the stage list, the one before it cleared, its info view
@@ -63,7 +63,7 @@ public static class Game
 	{
 		Start(args);
 		if (no > 1) InGameSave.StageClear(1, no - 1);
-		return Run("wait 12", "click TitleView/Start", "wait 3", "click QuestionButton(Clone)#" + no, "wait 4", "send Game OnInfoViewClose", "wait 1");
+		return Run("wait 13", "click TitleView/Start", "wait 3", "click QuestionButton(Clone)#" + no, "wait 4", "send Game OnInfoViewClose", "wait 1");
 	}
 
 	// The question answered by a tap at X,Y of the picture and find, up to the answer page.
