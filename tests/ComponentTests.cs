@@ -130,4 +130,22 @@ public class ComponentTests
 		Sound.instance.FadeOutBgm(BGM.bgm_01);
 		Assert.Contains("sound: stop bgm_01", Game.Run("wait 0.1"));
 	}
+
+	[Fact]
+	public void SoundChangesPitchPlaysAClipAndUnloadsByKey()
+	{
+		Game.Start();
+		Assert.False(Sound.instance.ChangeBgmPitch((int)BGM.bgm_01, 1.5f));
+		SoundUtil.PlayBgm(BGM.bgm_01);
+		Assert.True(Sound.instance.ChangeBgmPitch((int)BGM.bgm_01, 1.5f));
+		AudioSource bgm = Game.Find("SoundPlayerRoot/SoundPlayerBgm").GetComponent<AudioSource>();
+		Assert.Equal(1.5f, bgm.pitch);
+		Assert.True(Sound.instance.ResetBgmPitch((int)BGM.bgm_01));
+		Assert.Equal(1f, bgm.pitch);
+		Assert.False(Sound.instance.PlayAudioClip(eSoundType.SE, null));
+		Assert.Equal("sound: play se_yes_01\n", Game.Printed(() => Sound.instance.PlayAudioClip(eSoundType.SE, Resources.Load<AudioClip>("Sound/se_yes_01"))));
+		Assert.Equal("sound: stop bgm_01\n", Game.Printed(() => Sound.instance.UnloadResouce((int)BGM.bgm_01)));
+		Assert.Equal(-1, Sound.instance.FindSoundKeyByName("bgm_01"));
+		Assert.Null(Sound.instance.PlayBgm(BGM.bgm_01));
+	}
 }

@@ -57,7 +57,7 @@ namespace UnityEngine
 
 	public static class Engine
 	{
-		public const float Step = 1f / 30f;
+		const float Step = 1f / 30f;
 		public static TextWriter Out = Console.Out;
 
 		internal static readonly List<GameObject> objects = new List<GameObject>();
@@ -282,7 +282,7 @@ namespace UnityEngine
 		}
 
 		// One frame: Start, Update, coroutines, the end of the frame, and the objects destroyed in it.
-		public static void Frame()
+		static void Frame()
 		{
 			frameCount++;
 			Time.Advance(Step);

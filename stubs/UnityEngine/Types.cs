@@ -16,7 +16,6 @@ namespace UnityEngine
 		public static Vector2 zero { get { return new Vector2(0, 0); } }
 		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
 		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
-		public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:0.0}, {1:0.0})", x, y); }
 	}
 
 	public struct Vector3
@@ -32,7 +31,6 @@ namespace UnityEngine
 			t = Mathf.Clamp(t, 0f, 1f);
 			return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
 		}
-		public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:0.0}, {1:0.0}, {2:0.0})", x, y, z); }
 	}
 
 	public struct Vector4
@@ -264,10 +262,10 @@ namespace UnityEngine
 		public static Camera main { get { return Resources.FindObjectsOfTypeAll<Camera>().FirstOrDefault(c => c.gameObject.activeInHierarchy); } }
 	}
 
+	// No animation clips here: a trigger changes nothing.
 	public class Animator : Behaviour
 	{
-		public string lastTrigger;
-		public void SetTrigger(string name) { lastTrigger = name; }
+		public void SetTrigger(string name) { }
 	}
 
 	public class BoxCollider : Behaviour { }
@@ -275,9 +273,9 @@ namespace UnityEngine
 	// Alive for a while after Play.
 	public class ParticleSystem : Component
 	{
-		public float duration = 1f;
+		const float Lifetime = 1f;
 		double m_Until = -1;
-		public void Play() { m_Until = Time.m_Time + duration; }
+		public void Play() { m_Until = Time.m_Time + Lifetime; }
 		public void Stop() { m_Until = -1; }
 		public bool IsAlive() { return Time.m_Time < m_Until; }
 		public void Simulate(float t, bool withChildren, bool restart) { m_Until -= t; }
