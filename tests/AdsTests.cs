@@ -124,8 +124,7 @@ public class AdsTests
 	[Fact]
 	public void OfflineThereIsNoCentreAdTheInterstitialClosesAtOnceAndAMovieIsCancelled()
 	{
-		Game.Start("--ads", "normal");
-		Application.internetReachability = NetworkReachability.NotReachable;
+		Game.Start("--ads", "normal", "--offline");
 		Assert.DoesNotContain("shown", Game.Run("wait 13"));
 		InGameSave.StageClear(1, 1);
 		Game.Run("click TitleView/Start", "wait 3", "click QuestionButton(Clone)#2", "wait 3");
