@@ -85,7 +85,7 @@ public class InGameUtil {
 			case eShareType.TWITTER:
 			manager.ShareToTwitter();
 			break;
-
+			
 			case eShareType.FACEBOOK:
 			manager.ShareFaceBook();
 			break;
