@@ -418,8 +418,21 @@ namespace UnityEngine
 			while ((line = input.ReadLine()) != null) Command(line);
 		}
 
-		// One of the player's commands: click, tap, send, wait or show.
+		// One of the player's commands: click, tap, send, wait or show. What a handler throws is
+		// printed, as the engine logs it, and the game goes on.
 		public static void Command(string line)
+		{
+			try
+			{
+				Execute(line);
+			}
+			catch (Exception e)
+			{
+				Print("exception", e.ToString());
+			}
+		}
+
+		static void Execute(string line)
 		{
 			string[] a = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 			if (a.Length == 0) return;
