@@ -46,16 +46,16 @@ public class AdsTests
 	{
 		Game.Start("--ads", "dummy");
 		Game.Run("wait 13");
-		Assert.NotNull(Game.Find("Canvas/AdUpper"));
-		Assert.NotNull(Game.Find("Canvas/AdLower"));
-		Assert.NotNull(Game.Find("Canvas/AdMiddleLarge/Close"));
+		Assert.NotNull(GameObject.Find("Canvas/AdUpper"));
+		Assert.NotNull(GameObject.Find("Canvas/AdLower"));
+		Assert.NotNull(GameObject.Find("Canvas/AdMiddleLarge/Close"));
 		Game.Run("click TitleView/Start", "wait 3");
-		Assert.Null(Game.Find("Canvas/AdUpper"));
-		Assert.NotNull(Game.Find("Canvas/AdLower"));
-		Assert.Null(Game.Find("Canvas/AdMiddleLarge"));
+		Assert.Null(GameObject.Find("Canvas/AdUpper"));
+		Assert.NotNull(GameObject.Find("Canvas/AdLower"));
+		Assert.Null(GameObject.Find("Canvas/AdMiddleLarge"));
 		Game.Run("click QuestionButton(Clone)#1", "wait 4", "send Game OnInfoViewClose", "wait 1", "tap QuestionView 660 970", "click Find", "wait 3");
-		Assert.NotNull(Game.Find("Canvas/AdLowerLarge"));
-		Assert.Null(Game.Find("Canvas/AdLower"));
+		Assert.NotNull(GameObject.Find("Canvas/AdLowerLarge"));
+		Assert.Null(GameObject.Find("Canvas/AdLower"));
 	}
 
 	[Fact]
@@ -64,7 +64,7 @@ public class AdsTests
 		Game.Start("--ads", "off");
 		string output = Game.Run("wait 12", "click TitleView/Start", "wait 3");
 		Assert.DoesNotContain("ad:", output);
-		Assert.Null(Game.Find("Canvas/AdLower"));
+		Assert.Null(GameObject.Find("Canvas/AdLower"));
 		Assert.False(InGameSceneController.Instance.Ads.IsMoviePrepeared());
 	}
 
@@ -75,19 +75,19 @@ public class AdsTests
 		NextWrongAnswerPlaysAMovie(false);
 		Assert.Contains("ad: interstitial 0 shown", Wrong());
 		Game.Run("wait 3");
-		Assert.Null(Game.Find("ResultView/Next"));
+		Assert.Null(GameObject.Find("ResultView/Next"));
 		string output = Game.Run("click AdfurikunUtility/IntersClose", "wait 1.1");
 		Assert.Contains("ad: interstitial 0 hidden\nad: banner 1 hidden\nad: custom-size ad 0 shown", output);
-		Assert.NotNull(Game.Find("ResultView/Next"));
+		Assert.NotNull(GameObject.Find("ResultView/Next"));
 
 		Game.ToQuestion(2, "--ads", "dummy");
 		NextWrongAnswerPlaysAMovie(false);
 		Wrong();
-		Assert.Null(Game.Find("ResultView/Next"));
+		Assert.Null(GameObject.Find("ResultView/Next"));
 		Game.Run("click AdMiddleLarge/Close", "wait 1.1");
-		Assert.Null(Game.Find("Canvas/AdMiddleLarge"));
-		Assert.NotNull(Game.Find("Canvas/AdLowerLarge"));
-		Assert.NotNull(Game.Find("ResultView/Next"));
+		Assert.Null(GameObject.Find("Canvas/AdMiddleLarge"));
+		Assert.NotNull(GameObject.Find("Canvas/AdLowerLarge"));
+		Assert.NotNull(GameObject.Find("ResultView/Next"));
 	}
 
 	[Fact]
@@ -101,7 +101,7 @@ public class AdsTests
 		Assert.DoesNotContain("interstitial 0 shown", output);
 		output = Game.Run("click AdfurikunUtility/MovieClose", "wait 1.5");
 		Assert.Contains("sound: play bgm_01\nsound: play se_bgm", output);
-		Assert.NotNull(Game.Find("ResultView/Next"));
+		Assert.NotNull(GameObject.Find("ResultView/Next"));
 	}
 
 	[Fact]
@@ -111,13 +111,13 @@ public class AdsTests
 		typeof(InGameNextViewController).GetField("m_correctCount", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 9);
 		InGameSave.StageClear(1, 1);
 		Game.Run("wait 13", "click TitleView/Start", "wait 3", "click QuestionButton(Clone)#2", "wait 3");
-		Assert.NotNull(Game.Find("StatusNextCM/Notice"));
+		Assert.NotNull(GameObject.Find("StatusNextCM/Notice"));
 		Game.Answer(-200, 150);
 		string output = Game.Run("click NextView/Next", "wait 2");
 		Assert.Contains("ad: movie playing", output);
-		Assert.Null(Game.Find("StatusNextCM/Title"));
+		Assert.Null(GameObject.Find("StatusNextCM/Title"));
 		Game.Run("click AdfurikunUtility/MovieClose", "wait 3");
-		Assert.Equal("海の中のゴミ", Game.Find("StatusNormal/Title").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.Equal("海の中のゴミ", GameObject.Find("StatusNormal/Title").GetComponent<UnityEngine.UI.Text>().text);
 		Assert.Equal(0, InGameNextViewController.GetCorrectCount());
 	}
 
@@ -130,11 +130,11 @@ public class AdsTests
 		Game.Run("click TitleView/Start", "wait 3", "click QuestionButton(Clone)#2", "wait 3");
 		NextWrongAnswerPlaysAMovie(false);
 		Wrong();
-		Assert.NotNull(Game.Find("ResultView/Next"));
+		Assert.NotNull(GameObject.Find("ResultView/Next"));
 		Game.Run("click ResultView/Next", "wait 3", "click NextView/Retry", "wait 3");
 		NextWrongAnswerPlaysAMovie(true);
 		string output = Wrong();
 		Assert.DoesNotContain("movie playing", output);
-		Assert.NotNull(Game.Find("ResultView/Next"));
+		Assert.NotNull(GameObject.Find("ResultView/Next"));
 	}
 }

@@ -36,7 +36,7 @@ public class ComponentTests
 	public void TheInfoViewOpensOnlyFromIdleAndClosesOnlyOnceShown()
 	{
 		Game.ToQuestion(2);
-		QuestionInfoViewController info = Game.Find("GameView/InfoView").GetComponent<QuestionInfoViewController>();
+		QuestionInfoViewController info = GameObject.Find("GameView/InfoView").GetComponent<QuestionInfoViewController>();
 		GameObject filter = Game.Get<FadeController>(info, "m_fadeFilter").gameObject;
 		info.Open();
 		info.Close();
@@ -69,13 +69,13 @@ public class ComponentTests
 	{
 		Game.ToQuestion(2);
 		Game.Run("tap QuestionView 540 1060", "wait 0.1");
-		Transform find = Game.Find("GamePanel/Find").transform;
+		Transform find = GameObject.Find("GamePanel/Find").transform;
 		Assert.True(find.localScale.x > 1f);
 		Game.Run("wait 0.5");
 		Assert.Equal(Vector3.one, find.localScale);
 		Game.Run("wait 5");
-		Assert.Equal(new Vector3(0, 0, 720f), Game.Find("QuestionView/TouchMark/Out").transform.localEulerAngles);
-		Assert.False(Game.Find("QuestionView/TouchMark/Out").GetComponent<Image>().enabled);
+		Assert.Equal(new Vector3(0, 0, 720f), GameObject.Find("QuestionView/TouchMark/Out").transform.localEulerAngles);
+		Assert.False(GameObject.Find("QuestionView/TouchMark/Out").GetComponent<Image>().enabled);
 	}
 
 	[Fact]
@@ -83,7 +83,7 @@ public class ComponentTests
 	{
 		Game.ToQuestion(2);
 		Game.Run("tap QuestionView 660 970");
-		TouchMarkController mark = Game.Find("QuestionView/TouchMark").GetComponent<TouchMarkController>();
+		TouchMarkController mark = GameObject.Find("QuestionView/TouchMark").GetComponent<TouchMarkController>();
 		Assert.Equal(new Rect(90, -120, 60, 60), mark.GetHitRect());
 	}
 
@@ -96,7 +96,7 @@ public class ComponentTests
 		Sound.instance.VolSeOff();
 		Assert.Equal("sound: play se_02 volume 0\n", Game.Printed(() => SoundUtil.PlaySe(SE.se_02)));
 		SoundUtil.PlayBgm(BGM.bgm_01);
-		AudioSource bgm = Game.Find("SoundPlayerRoot/SoundPlayerBgm").GetComponent<AudioSource>();
+		AudioSource bgm = GameObject.Find("SoundPlayerRoot/SoundPlayerBgm").GetComponent<AudioSource>();
 		Assert.True(bgm.isPlaying);
 		Sound.instance.VolBgmOff();
 		Assert.Equal(0f, bgm.volume);
@@ -111,7 +111,7 @@ public class ComponentTests
 	{
 		Game.Start();
 		SoundUtil.PlayBgm(BGM.bgm_01);
-		AudioSource bgm = Game.Find("SoundPlayerRoot/SoundPlayerBgm").GetComponent<AudioSource>();
+		AudioSource bgm = GameObject.Find("SoundPlayerRoot/SoundPlayerBgm").GetComponent<AudioSource>();
 		Sound.instance.FadeOutBgm(BGM.bgm_01);
 		Game.Run("wait 1");
 		Assert.InRange(bgm.volume, 0.75f, 0.85f);
@@ -138,7 +138,7 @@ public class ComponentTests
 		Assert.False(Sound.instance.ChangeBgmPitch((int)BGM.bgm_01, 1.5f));
 		SoundUtil.PlayBgm(BGM.bgm_01);
 		Assert.True(Sound.instance.ChangeBgmPitch((int)BGM.bgm_01, 1.5f));
-		AudioSource bgm = Game.Find("SoundPlayerRoot/SoundPlayerBgm").GetComponent<AudioSource>();
+		AudioSource bgm = GameObject.Find("SoundPlayerRoot/SoundPlayerBgm").GetComponent<AudioSource>();
 		Assert.Equal(1.5f, bgm.pitch);
 		Assert.True(Sound.instance.ResetBgmPitch((int)BGM.bgm_01));
 		Assert.Equal(1f, bgm.pitch);

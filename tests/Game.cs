@@ -37,9 +37,7 @@ public static class Game
 	// Runs the commands and gives what the game printed meanwhile.
 	public static string Run(params string[] commands)
 	{
-		int from = s_out.GetStringBuilder().Length;
-		foreach (string command in commands) Engine.Command(command);
-		return s_out.ToString().Substring(from);
+		return Printed(() => { foreach (string command in commands) Engine.Command(command); });
 	}
 
 	// What the game printed while the action ran.
@@ -70,11 +68,6 @@ public static class Game
 	public static string Answer(float x, float y)
 	{
 		return Run("tap QuestionView " + (540 + x) + " " + (1060 + y), "click Find", "wait 4", "click ResultView/Next", "wait 3");
-	}
-
-	public static GameObject Find(string path)
-	{
-		return GameObject.Find(path);
 	}
 
 	public static T Get<T>(object target, string field)

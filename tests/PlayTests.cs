@@ -11,17 +11,17 @@ public class PlayTests
 {
 	static string Text(string path)
 	{
-		return Game.Find(path).GetComponent<Text>().text;
+		return GameObject.Find(path).GetComponent<Text>().text;
 	}
 
 	static Transform Question(int no)
 	{
-		return Game.Find("Viewport/Contents").transform.Cast<Transform>().ElementAt(no - 1);
+		return GameObject.Find("Viewport/Contents").transform.Cast<Transform>().ElementAt(no - 1);
 	}
 
 	static float Alpha(string path)
 	{
-		return Game.Find(path).GetComponent<Image>().canvasRenderer.GetAlpha();
+		return GameObject.Find(path).GetComponent<Image>().canvasRenderer.GetAlpha();
 	}
 
 	[Fact]
@@ -32,8 +32,8 @@ public class PlayTests
 		Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, "InGameUser.db3")));
 		Assert.Equal((int)SE.se_no_02, Sound.instance.FindSoundKeyByName("se_no_02"));
 		Assert.Equal((int)BGM.se_bgm, Sound.instance.FindSoundKeyByName("se_bgm"));
-		Assert.NotNull(Game.Find("Canvas/SplashView"));
-		Assert.Null(Game.Find("Canvas/TitleView"));
+		Assert.NotNull(GameObject.Find("Canvas/SplashView"));
+		Assert.Null(GameObject.Find("Canvas/TitleView"));
 	}
 
 	[Fact]
@@ -45,12 +45,12 @@ public class PlayTests
 		Game.Run("click SplashView/Touch", "wait 1");
 		Assert.Equal(1f, Alpha("SplashView/Logo1"));
 		Game.Run("click SplashView/Touch", "wait 0.1");
-		Assert.Null(Game.Find("SplashView/Logo1"));
-		Assert.NotNull(Game.Find("SplashView/Logo2"));
+		Assert.Null(GameObject.Find("SplashView/Logo1"));
+		Assert.NotNull(GameObject.Find("SplashView/Logo2"));
 		Game.Run("wait 4.5");
-		Assert.Null(Game.Find("SplashView/Logo2"));
+		Assert.Null(GameObject.Find("SplashView/Logo2"));
 		Game.Run("wait 2");
-		Assert.NotNull(Game.Find("TitleView/Background"));
+		Assert.NotNull(GameObject.Find("TitleView/Background"));
 	}
 
 	[Fact]
@@ -58,9 +58,9 @@ public class PlayTests
 	{
 		string output = Game.ToStageList();
 		Assert.Equal("sound: play bgm_01\nsound: play se_bgm\nsound: play se_01\n", output);
-		Assert.NotNull(Game.Find("StageSelectView/ClearCount"));
+		Assert.NotNull(GameObject.Find("StageSelectView/ClearCount"));
 		output = Game.Run("click Back", "wait 3");
-		Assert.NotNull(Game.Find("TitleView/Start"));
+		Assert.NotNull(GameObject.Find("TitleView/Start"));
 		Assert.DoesNotContain("bgm", output);
 	}
 
@@ -87,7 +87,7 @@ public class PlayTests
 	public void TheStageListKeepsItsScrollPositionForTheSamePack()
 	{
 		Game.ToStageList();
-		ScrollRect scroll = Game.Find("StageSelectView/Scroll").GetComponent<ScrollRect>();
+		ScrollRect scroll = GameObject.Find("StageSelectView/Scroll").GetComponent<ScrollRect>();
 		Game.Run("send StageSelect SetCenterItem 1");
 		Assert.Equal(1f / 6f, scroll.verticalNormalizedPosition, 3);
 		Game.Run("click Back", "wait 3", "click TitleView/Start", "wait 3");
@@ -102,32 +102,32 @@ public class PlayTests
 	{
 		Game.ToStageList();
 		Game.Run("click QuestionButton(Clone)#1", "wait 4");
-		Assert.Equal(new Vector2(960, 720), Game.Find("QuestionView/Picture").GetComponent<RectTransform>().sizeDelta);
-		Assert.Equal(2, Game.Find("QuestionView/HitAreas").transform.childCount);
-		Assert.Equal("p1_h_0001", Game.Find("GameView/GamePanel").GetComponent<Image>().material.mainTexture.name);
+		Assert.Equal(new Vector2(960, 720), GameObject.Find("QuestionView/Picture").GetComponent<RectTransform>().sizeDelta);
+		Assert.Equal(2, GameObject.Find("QuestionView/HitAreas").transform.childCount);
+		Assert.Equal("p1_h_0001", GameObject.Find("GameView/GamePanel").GetComponent<Image>().material.mainTexture.name);
 		Assert.Equal("浜辺のゴミ", Text("StatusNormal/Title"));
-		Assert.NotNull(Game.Find("InfoView/Window"));
+		Assert.NotNull(GameObject.Find("InfoView/Window"));
 		Assert.Contains("cannot press", Game.Run("click GamePanel/Info"));
 		Game.Run("click InfoView/Window/Close", "wait 1");
-		Assert.Null(Game.Find("InfoView/Window"));
+		Assert.Null(GameObject.Find("InfoView/Window"));
 		Game.Run("click GamePanel/Info", "wait 0.3");
-		Assert.Null(Game.Find("InfoView/Window"));
+		Assert.Null(GameObject.Find("InfoView/Window"));
 		Game.Run("wait 0.8");
-		Assert.NotNull(Game.Find("InfoView/Window"));
+		Assert.NotNull(GameObject.Find("InfoView/Window"));
 	}
 
 	[Fact]
 	public void AQuestionWithoutAHintIsPlayableAtOnce()
 	{
 		Game.ToQuestion(2);
-		Assert.Null(Game.Find("GamePanel/Info"));
+		Assert.Null(GameObject.Find("GamePanel/Info"));
 		Assert.Equal("岩場のゴミ", Text("StatusNormal/Title"));
 		InGameNextViewController next = Game.Get<InGameNextViewController>(InstanceHoler<InGameSceneGame>.Instance, "m_nextView");
 		Assert.Equal("岩のすき間にビニール袋が挟まっていました。", Game.Get<Text>(next, "m_correctText").text);
 		string output = Game.Run("tap QuestionView 100 100");
 		Assert.Equal("sound: play se_02\n", output);
-		Assert.NotNull(Game.Find("GamePanel/Find"));
-		Assert.Equal(new Vector2(-440, -960), Game.Find("QuestionView/TouchMark").GetComponent<RectTransform>().anchoredPosition);
+		Assert.NotNull(GameObject.Find("GamePanel/Find"));
+		Assert.Equal(new Vector2(-440, -960), GameObject.Find("QuestionView/TouchMark").GetComponent<RectTransform>().anchoredPosition);
 	}
 
 	[Fact]
@@ -136,16 +136,16 @@ public class PlayTests
 		Game.ToQuestion(2);
 		string output = Game.Run("tap QuestionView 340 1210", "click Find", "wait 4");
 		Assert.Contains("sound: play se_yes_01\nsound: play se_yes_02\n", output);
-		Assert.NotNull(Game.Find("ResultView/Correct"));
-		Assert.Null(Game.Find("ResultView/Incorrect"));
+		Assert.NotNull(GameObject.Find("ResultView/Correct"));
+		Assert.Null(GameObject.Find("ResultView/Incorrect"));
 		Assert.Equal(new[] { eQuestionStatus.CLEAR, eQuestionStatus.CLEAR, eQuestionStatus.NEW }, InGameSave.GetQuestionPackInfo(1).m_questionList.Select(x => x.status));
 		Game.Run("click ResultView/Next", "wait 3");
-		Assert.Equal("p1_a_0002", Game.Find("CorrectInfo/Answer").GetComponent<RawImage>().texture.name);
+		Assert.Equal("p1_a_0002", GameObject.Find("CorrectInfo/Answer").GetComponent<RawImage>().texture.name);
 		Assert.Equal("岩のすき間にビニール袋が挟まっていました。", Text("CorrectInfo/Text"));
-		Assert.NotNull(Game.Find("NextView/ShareInfo"));
-		Assert.NotNull(Game.Find("NextView/Next"));
-		Assert.NotNull(Game.Find("NextView/List"));
-		Assert.Null(Game.Find("NextView/Retry"));
+		Assert.NotNull(GameObject.Find("NextView/ShareInfo"));
+		Assert.NotNull(GameObject.Find("NextView/Next"));
+		Assert.NotNull(GameObject.Find("NextView/List"));
+		Assert.Null(GameObject.Find("NextView/Retry"));
 	}
 
 	[Fact]
@@ -154,14 +154,14 @@ public class PlayTests
 		Game.ToQuestion(2);
 		string output = Game.Run("tap QuestionView 540 1060", "click Find", "wait 4");
 		Assert.Contains("sound: play se_no_01\nsound: play se_no_02\n", output);
-		Assert.NotNull(Game.Find("ResultView/Incorrect"));
-		Assert.Null(Game.Find("ResultView/Correct"));
+		Assert.NotNull(GameObject.Find("ResultView/Incorrect"));
+		Assert.Null(GameObject.Find("ResultView/Correct"));
 		Assert.Equal(eQuestionStatus.NEW, InGameSave.GetQuestionPackInfo(1).m_questionList[1].status);
 		Game.Run("click ResultView/Next", "wait 3");
-		Assert.NotNull(Game.Find("NextView/Hint"));
-		Assert.NotNull(Game.Find("NextView/Retry"));
-		Assert.Null(Game.Find("NextView/Next"));
-		Assert.Null(Game.Find("NextView/CorrectInfo"));
+		Assert.NotNull(GameObject.Find("NextView/Hint"));
+		Assert.NotNull(GameObject.Find("NextView/Retry"));
+		Assert.Null(GameObject.Find("NextView/Next"));
+		Assert.Null(GameObject.Find("NextView/CorrectInfo"));
 	}
 
 	[Fact]
@@ -184,14 +184,14 @@ public class PlayTests
 	{
 		Game.ToQuestion(3);
 		Game.Answer(300, -250);
-		Assert.Null(Game.Find("NextView/Next"));
-		Assert.Null(Game.Find("NextView/List"));
+		Assert.Null(GameObject.Find("NextView/Next"));
+		Assert.Null(GameObject.Find("NextView/List"));
 		string output = Game.Run("click NextView/Last", "wait 1");
 		Assert.Equal("sound: play se_01\nsound: play se_yes_02\n", output);
-		Assert.NotNull(Game.Find("NextView/FinalInfo"));
-		Assert.Null(Game.Find("NextView/CorrectInfo"));
+		Assert.NotNull(GameObject.Find("NextView/FinalInfo"));
+		Assert.Null(GameObject.Find("NextView/CorrectInfo"));
 		Game.Run("wait 3");
-		Assert.NotNull(Game.Find("NextView/Review"));
+		Assert.NotNull(GameObject.Find("NextView/Review"));
 		Assert.Contains("open: https://play.google.com/store/apps/details?id=jp.ne.evtavik.casual.spotdiff.sea", Game.Run("click NextView/Review"));
 		Game.Run("click NextView/List", "wait 3");
 		Assert.Equal("2/3", Text("StageSelectView/ClearCount"));
@@ -200,9 +200,9 @@ public class PlayTests
 		InGameSave.StageClear(2, 1);
 		Game.Run("click Back", "wait 3", "click TitleView/Start", "wait 3", "click QuestionButton(Clone)#2", "wait 3");
 		Game.Answer(-150, -150);
-		Assert.Null(Game.Find("NextView/Next"));
-		Assert.Null(Game.Find("NextView/Last"));
-		Assert.NotNull(Game.Find("NextView/List"));
+		Assert.Null(GameObject.Find("NextView/Next"));
+		Assert.Null(GameObject.Find("NextView/Last"));
+		Assert.NotNull(GameObject.Find("NextView/List"));
 	}
 
 	[Fact]
@@ -225,11 +225,11 @@ public class PlayTests
 		Assert.Contains("page: open http://hints.example/machigai/sea/index.html", output);
 		output = Game.Run("click WebView/Close", "wait 0.2");
 		Assert.DoesNotContain("page: close", output);
-		ButtonCustomizer close = Game.Find("WebView/Close").GetComponent<ButtonCustomizer>();
+		ButtonCustomizer close = GameObject.Find("WebView/Close").GetComponent<ButtonCustomizer>();
 		Assert.True(close.IsLock());
 		Assert.Contains("page: close", Game.Run("wait 0.5"));
 		Assert.False(close.IsLock());
-		Assert.Null(Game.Find("WebView/Close"));
+		Assert.Null(GameObject.Find("WebView/Close"));
 	}
 
 	[Fact]
@@ -237,10 +237,10 @@ public class PlayTests
 	{
 		Game.ToQuestion(2);
 		Game.Run("click Back", "wait 3");
-		Assert.NotNull(Game.Find("StageSelectView/ClearCount"));
+		Assert.NotNull(GameObject.Find("StageSelectView/ClearCount"));
 		Game.Run("click Back", "wait 3");
-		Assert.NotNull(Game.Find("TitleView/Start"));
-		Assert.Null(Game.Find("Canvas/Back"));
+		Assert.NotNull(GameObject.Find("TitleView/Start"));
+		Assert.Null(GameObject.Find("Canvas/Back"));
 	}
 
 	[Fact]
@@ -265,18 +265,18 @@ public class PlayTests
 	{
 		Game.Start();
 		Game.Run("tap Canvas 100 200");
-		GameObject effect = Game.Find("TouchEffect/Effect(Clone)");
+		GameObject effect = GameObject.Find("TouchEffect/Effect(Clone)");
 		Assert.Equal(new Vector3(-440, -760, 0), effect.transform.localPosition);
 		Game.Run("wait 1.5");
 		Assert.True(effect == null);
-		Assert.NotNull(Game.Get<GameObject>(Game.Find("Canvas/TouchEffect").GetComponent<TouchEffectController>(), "m_effectPrefab"));
+		Assert.NotNull(Game.Get<GameObject>(GameObject.Find("Canvas/TouchEffect").GetComponent<TouchEffectController>(), "m_effectPrefab"));
 	}
 
 	[Fact]
 	public void TheDebugMenuChoosesAPackAndChangesTheSaves()
 	{
 		Game.Start();
-		Assert.Null(Game.Find("Canvas/Debug"));
+		Assert.Null(GameObject.Find("Canvas/Debug"));
 		Game.ToStageList("--debug");
 		Game.Run("click Debug", "click DebugMenu/PackList");
 		Assert.Contains("PackButton(Clone)/Label text=\"パック：2\"", Game.Run("show"));
@@ -289,10 +289,10 @@ public class PlayTests
 		Game.Run("click DebugMenu/Clear49", "wait 3");
 		Assert.Equal("1/2", Text("StageSelectView/ClearCount"));
 		Game.Run("click DebugMenu/HideAds");
-		Assert.Null(Game.Find("Canvas/Debug"));
+		Assert.Null(GameObject.Find("Canvas/Debug"));
 		Game.Run("click QuestionButton(Clone)#2", "wait 3", "click DebugMenu/HitArea");
 		Assert.Equal("当たり判定：非表示", Text("HitArea/Label"));
-		Assert.Equal(0.5f, Game.Find("HitAreas/Hit(Clone)").GetComponent<Image>().color.a);
-		Assert.True(Game.Find("TouchMark/Hit").GetComponent<Image>().enabled);
+		Assert.Equal(0.5f, GameObject.Find("HitAreas/Hit(Clone)").GetComponent<Image>().color.a);
+		Assert.True(GameObject.Find("TouchMark/Hit").GetComponent<Image>().enabled);
 	}
 }

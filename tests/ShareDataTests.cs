@@ -13,9 +13,9 @@ public class ShareDataTests
 	{
 		Game.Start();
 		Game.Run("wait 0.1");
-		Assert.True(Game.Find("PtSysWindow/PtDialog/btnTypeYes/BtnYes").GetComponent<BoxCollider>().enabled);
-		Assert.Null(Game.Find("ShareWindow/Panel/fb/btn1"));
-		Assert.NotNull(Game.Find("ShareWindow/Panel/fb"));
+		Assert.True(GameObject.Find("PtSysWindow/PtDialog/btnTypeYes/BtnYes").GetComponent<BoxCollider>().enabled);
+		Assert.Null(GameObject.Find("ShareWindow/Panel/fb/btn1"));
+		Assert.NotNull(GameObject.Find("ShareWindow/Panel/fb"));
 		string output = Game.Run("send ShareWindow LikeFacebook", "send ShareWindow ShareFaceBook", "send ShareWindow FollowTwitter",
 			"send ShareWindow ShareToTwitter", "send ShareWindow SubScribeYouTubeChannel", "send ShareWindow StartVdo");
 		string[] opened = output.Split('\n').Where(x => x.StartsWith("open: ")).Select(x => x.Substring(6).Split('?')[0]).ToArray();
@@ -28,7 +28,7 @@ public class ShareDataTests
 	{
 		Game.Start();
 		Game.Run("wait 0.1");
-		ScoreShareWindow window = Game.Find("ScoreShareWindow").GetComponent<ScoreShareWindow>();
+		ScoreShareWindow window = GameObject.Find("ScoreShareWindow").GetComponent<ScoreShareWindow>();
 		window.charId = 7;
 		foreach ((int score, string caption) in new[] { (10000, "まあまあかな！"), (10001, "よく頑張った方！"), (50001, "頑張り過ぎたぜ!!"), (100001, "神降臨!!!") })
 		{
@@ -63,7 +63,7 @@ public class ShareDataTests
 		Game.Start();
 		string output = Game.Run("send TestDAO getName");
 		Assert.Equal("log: string:うみ\nlog: string:すなはま\nlog: string:いわば\n", output);
-		SQLliteTestDAO dao = Game.Find("TestDAO").GetComponent<SQLliteTestDAO>();
+		SQLliteTestDAO dao = GameObject.Find("TestDAO").GetComponent<SQLliteTestDAO>();
 		Assert.Equal("いわば", dao.getName());
 		new SqliteDatabase("sqllitetest.db3", false, SqliteDatabase.eTarget.USER_STORAGE).ExecuteNonQuery("delete from test");
 		Assert.Equal("", dao.getName());

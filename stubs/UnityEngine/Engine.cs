@@ -186,10 +186,7 @@ namespace UnityEngine
 
 		static void Call(MonoBehaviour mb, string name)
 		{
-			MethodInfo m = Find(mb.GetType(), name);
-			if (m == null) return;
-			object result = Invoke(mb, m, m.GetParameters().Length == 0 ? null : new object[] { null });
-			if (result is IEnumerator routine) StartCoroutine(mb, routine);
+			Send(mb, name, null);
 		}
 
 		internal static bool Send(MonoBehaviour mb, string name, object value)
