@@ -49,6 +49,7 @@ public class BounceAnime : MonoBehaviour {
 
 	public void Anim()
 	{
+		StopAllCoroutines ();
 		StartCoroutine ( DoAnim () );
 	}
 

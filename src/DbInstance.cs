@@ -48,6 +48,8 @@ public class DbInstance : MonoBehaviour {
 	}
 
 	void OnDestroy(){
-		instance_ = null;
+		if(instance_ == this){
+			instance_ = null;
+		}
 	}
 }

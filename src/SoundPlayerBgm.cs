@@ -96,6 +96,11 @@ public class SoundPlayerBgm : SoundPlayer
 
     void Update()
     {
+        if (owner == null)
+        {
+            return;
+        }
+
         // Roughly every 0.3 s real time, volume is forced to bufferVol, or to 0 when muted, except
         // while a fade is in progress.
         if (!_isFadeOut && !_isFadeIn && Time.realtimeSinceStartup - refreshTime > SoundPlayer.BGM_FADE_SPEED_RATE_LOW)
@@ -108,11 +113,6 @@ public class SoundPlayerBgm : SoundPlayer
                 bgmVol2 = bufferVol;
             }
             owner.GetComponent<AudioSource>().volume = bgmVol2;
-        }
-
-        if (owner == null)
-        {
-            return;
         }
 
         if (this.isPlaying)

@@ -21,7 +21,7 @@ public class TouchEffectController : MonoBehaviour {
 			Vector2 localPos = Vector2.zero;
 			// Camera.main is passed as the UI camera; effects spawn only on clicks that land
 			// inside m_effectArea.
-			if(RectTransformUtility.ScreenPointToLocalPointInRectangle(m_effectArea,Input.mousePosition,Camera.main,out localPos))
+			if(RectTransformUtility.ScreenPointToLocalPointInRectangle(m_effectArea,Input.mousePosition,Camera.main,out localPos) && m_effectArea.rect.Contains(localPos))
 			{
 				if(m_effectPrefab != null)
 				{

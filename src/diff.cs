@@ -369,7 +369,7 @@ public abstract class InGameSceneBase : MonoBehaviour {
 		get { return Controller.IsPause; }
 	}
 
-	private void Awake() {
+	protected virtual void Awake() {
 		TargetView.SetActive(false);
 	}
 
@@ -459,7 +459,8 @@ public class InGameSceneGame : InGameSceneBase {
 		m_questionViewController.UpdateHitAreaVisible(DispHitArea);
 	}
 
-	private void Awake() {
+	protected override void Awake() {
+		base.Awake();
 		InstanceHoler<InGameSceneGame>.Instance = this;
 	}
 

@@ -129,6 +129,9 @@ public class ComponentTests
 		Sound.instance.VolBgmOff();
 		Sound.instance.FadeOutBgm(BGM.bgm_01);
 		Assert.Contains("sound: stop bgm_01", Game.Run("wait 0.1"));
+
+		new GameObject("SoundPlayerBgm", typeof(SoundPlayerBgm));
+		Assert.DoesNotContain("exception", Game.Run("wait 0.5"));
 	}
 
 	[Fact]

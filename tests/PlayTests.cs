@@ -34,6 +34,7 @@ public class PlayTests
 		Assert.Equal((int)BGM.se_bgm, Sound.instance.FindSoundKeyByName("se_bgm"));
 		Assert.NotNull(GameObject.Find("Canvas/SplashView"));
 		Assert.Null(GameObject.Find("Canvas/TitleView"));
+		Assert.Null(GameObject.Find("Canvas/GameView"));
 	}
 
 	[Fact]

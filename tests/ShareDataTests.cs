@@ -48,6 +48,9 @@ public class ShareDataTests
 		Assert.NotNull(DbInstance.MenuDB);
 		Assert.NotNull(DbInstance.PatchDB);
 		Assert.NotNull(DbInstance.PlayerDB);
+		Object.Destroy(new GameObject("Database", typeof(DbInstance)));
+		Game.Run("wait 0.1");
+		Assert.NotNull(DbInstance.MasterDB);
 		DbHelper helper = new DbHelper();
 		Assert.Equal(5, helper.QueryTableAll<MQuestion>().Count);
 		Assert.Equal(new[] { "港のゴミ", "砂浜のゴミ" }, helper.QueryTable<MQuestion>("packNo = 2").Select(x => x.title));

@@ -236,5 +236,8 @@ namespace UnityEngine
 		}
 
 		public Vector2 sizeDelta { get; set; }
+
+		// The pivot is the centre.
+		public Rect rect { get { return new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y); } }
 	}
 }
