@@ -25,18 +25,18 @@ public class ButtonCustomizer : MonoBehaviour
 	private Image m_image;
 	private Button m_button;
 	private float m_animTime;
-	private bool m_lcok;
+	private bool m_lock;
 	
 	private Animator m_animator;
 
 	public bool IsLock()
 	{
-		return m_lcok;
+		return m_lock;
 	}
 	
 	public void Lock()
 	{
-		m_lcok = true;
+		m_lock = true;
 
 		// ボタンクリック禁止
 		if ( m_button != null )
@@ -53,7 +53,7 @@ public class ButtonCustomizer : MonoBehaviour
 			m_button.interactable = true;
 		}
 
-		m_lcok = false;
+		m_lock = false;
 	}
 
 	void Awake()
@@ -98,14 +98,14 @@ public class ButtonCustomizer : MonoBehaviour
 	void OnButtonClick()
 	{
 		// ロック中は処理しない
-		if ( m_lcok ) 
+		if ( m_lock ) 
 		{
 			return;
 		}
 
 		// The lock is set before the handler runs, so a second click during the handler or its
-		// animation is ignored. Only m_lcok is set here, and interactable stays unchanged.
-		m_lcok = true;
+		// animation is ignored. Only m_lock is set here, and interactable stays unchanged.
+		m_lock = true;
 
 		// アニメーター再生
 		if ( m_animator != null )

@@ -74,17 +74,17 @@ public class InGameSave
     /// </summary>
     public static QuestionPackInfo GetQuestionPackInfo(int packNo)
     {
-        var m_info = DbHelperSpotDiff.GetInstance().GetQuestionMasterList(packNo);
-        var t_info = DbHelperSpotDiff.GetInstance().GetQuestionStatusList(packNo);
+        var masterList = DbHelperSpotDiff.GetInstance().GetQuestionMasterList(packNo);
+        var statusList = DbHelperSpotDiff.GetInstance().GetQuestionStatusList(packNo);
         QuestionPackInfo info = new QuestionPackInfo();
         info.packNo = packNo;
-        for (var i = 0; i < m_info.Count; ++i)
+        for (var i = 0; i < masterList.Count; ++i)
         {
-            var m = m_info[i];
+            var m = masterList[i];
             var t = new QuestionInfo();
             t.no = m.questionNo;
             t.title = m.title;
-            var ts = t_info.Where(x => { return x.questionNo == m.questionNo; }).ToList();
+            var ts = statusList.Where(x => { return x.questionNo == m.questionNo; }).ToList();
             if (ts.Any() == true)
             {
                 // If several status rows share a question number, only the first is used.

@@ -106,13 +106,13 @@ public class SoundPlayerBgm : SoundPlayer
         if (!_isFadeOut && !_isFadeIn && Time.realtimeSinceStartup - refreshTime > SoundPlayer.BGM_FADE_SPEED_RATE_LOW)
         {
             refreshTime = Time.realtimeSinceStartup;
-            float bgmVol2 = 0;
+            float bgmVol = 0;
 
             if (Sound.soundBgmSwitch == Sound.SOUND_VOL_ON)
             {
-                bgmVol2 = bufferVol;
+                bgmVol = bufferVol;
             }
-            owner.GetComponent<AudioSource>().volume = bgmVol2;
+            owner.GetComponent<AudioSource>().volume = bgmVol;
         }
 
         if (this.isPlaying)

@@ -17,9 +17,9 @@ public class SoundUtil
             Sound.instance.LoadResouce((int)se, se.ToString(), eSoundType.SE);
         }
 
-        foreach (BGM se in System.Enum.GetValues(typeof(BGM)))
+        foreach (BGM bgm in System.Enum.GetValues(typeof(BGM)))
         {
-            Sound.instance.LoadResouce((int)se, se.ToString(), eSoundType.BGM);
+            Sound.instance.LoadResouce((int)bgm, bgm.ToString(), eSoundType.BGM);
         }
     }
 
