@@ -66,10 +66,9 @@ public class InGameResouceManager
 
     public static System.Collections.IEnumerator LoadQuestionImage(string imagePath, System.Action<Texture> callback)
     {
-        var index = -1;
         // Resources paths carry no extension, so ".png" or ".jpg" and everything after it are cut,
         // e.g. "a/b.png" gives "a/b".
-        index = imagePath.IndexOf(".png");
+        var index = imagePath.IndexOf(".png");
         if (index >= 0)
         {
             imagePath = imagePath.Substring(0, index);

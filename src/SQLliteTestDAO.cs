@@ -39,7 +39,7 @@ public class SQLliteTestDAO : MonoBehaviour
 			{
 				
 				// データ取得
-				str = (string)(row)["text"];
+				str = (string)row["text"];
 				Debug.Log("string:" + str);
 			}
 			

@@ -80,7 +80,7 @@ public class ShareManager {
     public void ShareToLine()
     {
         // Opens the LINE app's message screen with the escaped text already filled in.
-        string url = string.Format("line://msg/text/" + WWW.EscapeURL("この問題が解けるかな？？？"));
+        string url = "line://msg/text/" + WWW.EscapeURL("この問題が解けるかな？？？");
         Application.OpenURL(url);
     }
 

@@ -283,8 +283,7 @@ public class Sound : MonoBehaviour
 
     public SoundPlayer PlayBgm(BGM key, float volume = 1.0f)
     {
-        float vol = volume;
-        return Play(eSoundType.BGM, (int)key, vol, volume, 1.0f);
+        return Play(eSoundType.BGM, (int)key, volume, volume, 1.0f);
     }
 
     public bool PlayFadeInBgm(int key, float volume = 1.0f)

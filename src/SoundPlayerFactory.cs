@@ -9,8 +9,7 @@ public class SoundPlayerFactory
     public static SoundPlayer Create(GameObject root, eSoundType type)
     {
         SoundPlayer player = null;
-        GameObject owner = null;
-        owner = new GameObject();
+        GameObject owner = new GameObject();
         owner.transform.parent = root.transform;
         owner.transform.position = Vector3.zero;
         owner.transform.localScale = Vector3.one;

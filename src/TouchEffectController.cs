@@ -25,7 +25,7 @@ public class TouchEffectController : MonoBehaviour {
 			{
 				if(m_effectPrefab != null)
 				{
-					var newEffect = GameObject.Instantiate(m_effectPrefab) as GameObject;
+					var newEffect = GameObject.Instantiate(m_effectPrefab);
 					newEffect.SetActive(true);
 					// Parenting happens before localPosition so the point is read in the area's
 					// local space.

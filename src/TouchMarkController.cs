@@ -141,7 +141,7 @@ public class TouchMarkController : MonoBehaviour {
 			if (deg < 0) {
 				deg = 180;
 			}
-			float rad = (float)deg * Mathf.PI / 180.0f;
+			float rad = deg * Mathf.PI / 180.0f;
 			float val = minVal + maxVal * Mathf.Sin (rad);
 
 			m_imageInRectTransform.sizeDelta = new Vector2(val,val);

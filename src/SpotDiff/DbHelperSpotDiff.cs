@@ -114,7 +114,7 @@ namespace SpotDiff{
 		}
 		
 		public void DeleteUserData() {
-			UserDB.ExecuteNonQuery( string.Format( "delete from TQuestions" ) );
+			UserDB.ExecuteNonQuery( "delete from TQuestions" );
 		}
 		
 		// パック数参照.
