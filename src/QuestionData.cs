@@ -15,7 +15,7 @@ public class QuestionData : MonoBehaviour
     /// <summary>
     /// タイトル
     /// </summary>
-    public string[] title = new string[16];
+    public string[] title = new string[(int)eLang.MAX];
 
     /// <summary>
     /// Each per-language array is indexed by (int)Lang, so every eLang value must be below 16.
@@ -35,7 +35,7 @@ public class QuestionData : MonoBehaviour
     /// <summary>
     /// 説明
     /// </summary>
-    public string[] hint = new string[16];
+    public string[] hint = new string[(int)eLang.MAX];
 
     public string Hint
     {
@@ -52,7 +52,7 @@ public class QuestionData : MonoBehaviour
     /// <summary>
     /// 解説
     /// </summary>
-    public string[] desc = new string[16];
+    public string[] desc = new string[(int)eLang.MAX];
 
     public string Desc
     {

@@ -309,7 +309,7 @@ public class Sound : MonoBehaviour
         SoundPlayer player = FindByKey(eSoundType.BGM, key);
         if (player != null)
         {
-            player.fadeIn(2.0f);
+            player.fadeIn(SoundPlayer.BGM_FADE_SPEED_RATE_HIGH);
         }
     }
 

@@ -538,7 +538,7 @@ public class InGameSceneGame : InGameSceneBase {
 		InGameNextViewController.SetEnableCM(prepeared);
 		// The notice appears when the next correct answer would reach ten, for example 9 correct
 		// so far gives 9 + 1 >= 10. It is only shown when a movie ad is prepared.
-		bool nextCM = prepeared && InGameNextViewController.GetCorrectCount() + 1 >= 10;
+		bool nextCM = prepeared && InGameNextViewController.GetCorrectCount() + 1 >= InGameNextViewController.NEEDS_MOVIE_CORRECT_COUNT;
 		m_StatusNextCM.SetActive(nextCM);
 		m_StatusNormal.SetActive(!nextCM);
 		if (nextCM) {
